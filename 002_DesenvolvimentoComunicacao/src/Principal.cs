@@ -45,19 +45,20 @@ namespace Desenvolvimento_Comunicacao
             MessageBox.Show("Obrigado por usar.\r\nDratetec Sistemas.\r\nDll desenvolvida por Dossiê Sistemas.", "Renato says:");
         }
         /// <summary>
-        /// TpWebservice 2 selects RestristoProducao, 1 selects RestritoProdução, and any other
-        /// value selects Homologacao. An lnTipo other than 1 sets REINF.
+        /// For eSocial, TpWebservice 1 selects producao and any other value homologacao. For REINF,
+        /// 2 selects RestristoProducao, 1 selects RestritoProdução, and any other value selects
+        /// Homologacao. An lnTipo other than 1 sets REINF.
         /// </summary>
         public void DefineWS(short TpWebservice, int lnTipo)
         {
             if (lnTipo == (int)Projeto.eSocial)
-                if (TpWebservice == 2) { eSocial.Configuracao.TP_Webservice = eSocial.Configuracao.Ws.RestristoProducao; }
+                if (TpWebservice == 2) { eSocial.Configuracao.TP_Webservice = eSocial.Configuracao.Ws.homologacao; }
                 else
                 {
-                    if (TpWebservice == 1) { eSocial.Configuracao.TP_Webservice = eSocial.Configuracao.Ws.RestritoProdução; }
+                    if (TpWebservice == 1) { eSocial.Configuracao.TP_Webservice = eSocial.Configuracao.Ws.producao; }
                     else
                     {
-                        eSocial.Configuracao.TP_Webservice = eSocial.Configuracao.Ws.Homologacao;
+                        eSocial.Configuracao.TP_Webservice = eSocial.Configuracao.Ws.homologacao;
                     }
                 }
             else
@@ -322,10 +323,10 @@ namespace Desenvolvimento_Comunicacao
             eSocial.Retorno Trata = new eSocial.Retorno();
             switch (lnEvento)
             {
-                case (int)TipoEvento.S5001:
+                case (int)eSocial.Configuracao.Evento.S5001:
                     Trata.Processamento5001(lxXMLRetorno, out lxCPF, out lxInfoCpCalc , out lxIdeEstabelecimento, out lxInfoCpCalcTerc);
                     break;
-                case(int)TipoEvento.S5002:
+                case(int)eSocial.Configuracao.Evento.S5002:
                     // Only the exact text "v2.05.00" uses the old parser. Any other version string
                     // goes to the VS1_0 parser, which leaves lxirrf and lxDep empty.
                     if (lxVersaoeSocial == "v2.05.00")

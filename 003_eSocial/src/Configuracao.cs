@@ -276,10 +276,10 @@ namespace eSocial
                         // holding only the entries read before that point. Code 0 is accepted and
                         // marks the signature-schema row.
                         if (lnTipo == 1)
-                            ListaXSD.Add(new eSocial.Base.SchemaXML(Convert.ToInt32(lcEVENTO), lcURI, lcFILE, lcTagIDAssinatura));
+                            ListaXSD.Add(new Base.SchemaXML(Convert.ToInt32(lcEVENTO), lcURI, lcFILE, lcTagIDAssinatura));
                         else
                         {
-                            ListaXSDOld.Add(new eSocial.Base.SchemaXML(Convert.ToInt32(lcEVENTO), lcURI, lcFILE, lcTagIDAssinatura));
+                            ListaXSDOld.Add(new Base.SchemaXML(Convert.ToInt32(lcEVENTO), lcURI, lcFILE, lcTagIDAssinatura));
                         }
                     }
                 }
