@@ -384,15 +384,15 @@ namespace Desenvolvimento_Comunicacao
         }
         private static XElement RemoveAllNamespaces(XElement xmlDocument)
         {
-            // Only leaf elements keep their attributes. An element with child elements is rebuilt
-            // from its name and children alone, so its attributes and any text between children
-            // are dropped.
+            // Only leaf elements keep their attributes, less their namespace declarations. An
+            // element with child elements is rebuilt from its name and children alone, so its
+            // attributes and any text between children are dropped.
             if (!xmlDocument.HasElements)
             {
                 XElement xElement = new XElement(xmlDocument.Name.LocalName);
                 xElement.Value = xmlDocument.Value;
 
-                foreach (XAttribute attribute in xmlDocument.Attributes())
+                foreach (XAttribute attribute in xmlDocument.Attributes().Where(a => !a.IsNamespaceDeclaration))
                     xElement.Add(attribute);
 
                 return xElement;
