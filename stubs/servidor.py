@@ -3,7 +3,7 @@
 
 Um servidor TLS na porta 443, com o certificado de servidor que stubs/rede emite pela AC de
 teste, que exige certificado de cliente dessa AC. Faz o trabalho dos serviços sobre o que
-recebe: numera e guarda os lotes do eSocial, processa seus eventos na consulta (assinado:
+recebe: numera e guarda os lotes do eSocial (produção e produção restrita à parte), processa seus eventos na consulta (assinado:
 recibo; sem assinatura: recusa) e responde cada evento do lote do REINF com um evtTotal.
 Uso: servidor.py PASTA (a pasta com ac.crt, servidor.crt e servidor.key).
 """
@@ -28,7 +28,7 @@ EVENTOS_REINF = {"evtInfoContribuinte": "R-1000", "evtTabProcesso": "R-1070", "e
                  "evtReabreEvPer": "R-2098", "evtFechamento": "R-2099", "evtEspDesportivo": "R-3010",
                  "evtExclusao": "R-9000"}
 
-lotes = {}  # protocolo -> (dhRecepcao, [(Id, assinado, hash)])
+lotes = {}  # (ambiente, protocolo) -> (dhRecepcao, [(Id, assinado, hash)]); cada ambiente guarda os seus
 numero = itertools.count(1)
 trava = threading.Lock()
 
@@ -64,7 +64,7 @@ def status_esocial(codigo, descricao, ocorrencia=None):
     return xml + "</status>"
 
 
-def enviar(corpo):
+def enviar(corpo, ambiente):
     """Recebe um lote do eSocial: numera e guarda os eventos, ou recusa o lote."""
     lote = procura(corpo, "envioLoteEventos")
     if not lote:
@@ -81,17 +81,17 @@ def enviar(corpo):
         dh = agora()
         with trava:
             protocolo = "1.2.%s.%019d" % (datetime.date.today().strftime("%Y%m"), next(numero))
-            lotes[protocolo] = (dh, eventos)
+            lotes[ambiente, protocolo] = (dh, eventos)
         dados = "<dadosRecepcaoLote>" + campos(dhRecepcao=dh, versaoAplicativoRecepcao=VERSAO, protocoloEnvio=protocolo) + "</dadosRecepcaoLote>"
         status = status_esocial(201, "Lote Recebido com Sucesso.") + dados
     return '<eSocial xmlns="%s"><retornoEnvioLoteEventos>%s</retornoEnvioLoteEventos></eSocial>' % (RET_ENVIO, status)
 
 
-def consultar(corpo):
+def consultar(corpo, ambiente):
     """Processa os eventos de um lote guardado: recibo para o assinado, recusa para o que não é."""
     protocolo = "".join(e.text or "" for e in procura(corpo, "protocoloEnvio")).strip()
     with trava:
-        lote = lotes.get(protocolo)
+        lote = lotes.get((ambiente, protocolo))
     if lote is None:
         conteudo = status_esocial(501, "Solicitação de consulta incorreta - Protocolo não encontrado.", "Protocolo %s desconhecido." % protocolo)
     else:
@@ -116,7 +116,7 @@ def ocorrencia_reinf(codigo, descricao, local_):
     return "<regOcorrs>" + campos(tpOcorr=1, localErroAviso=local_, codResp=codigo, dscResp=descricao) + "</regOcorrs>"
 
 
-def receber_reinf(corpo):
+def receber_reinf(corpo, ambiente):
     """Recebe um lote do REINF e devolve, para cada evento, o totalizador com sua situação."""
     eventos = [e for e in procura(corpo, "evento") if e.get("id") is not None]
     retornos, erro = "", not eventos
@@ -156,8 +156,9 @@ class Servico(BaseHTTPRequestHandler):
             corpo = next(e for e in ET.fromstring(dados).iter() if local(e) == "Body")
             operacao = local(list(corpo)[0])
             ns, trata = OPERACOES[operacao]
+            ambiente = "restrita" if "producaorestrita" in self.headers.get("Host", "") else "producao"
             xml = ('<s:Envelope xmlns:s="%s"><s:Body><%sResponse xmlns="%s"><%sResult>%s</%sResult></%sResponse></s:Body></s:Envelope>'
-                   % (SOAP, operacao, ns, operacao, trata(corpo), operacao, operacao))
+                   % (SOAP, operacao, ns, operacao, trata(corpo, ambiente), operacao, operacao))
             codigo = 200
         except (ET.ParseError, StopIteration, IndexError, KeyError) as erro:
             xml = ('<s:Envelope xmlns:s="%s"><s:Body><s:Fault><faultcode>s:Client</faultcode><faultstring>%s</faultstring></s:Fault></s:Body></s:Envelope>'
