@@ -3,8 +3,9 @@
 
 Um servidor TLS na porta 443, com o certificado de servidor que stubs/rede emite pela AC de
 teste, que exige certificado de cliente dessa AC. Faz o trabalho dos serviços sobre o que
-recebe: numera e guarda os lotes do eSocial (produção e produção restrita à parte), processa seus eventos na consulta (assinado:
-recibo; sem assinatura: recusa) e responde cada evento do lote do REINF com um evtTotal.
+recebe: numera e guarda os lotes do eSocial (produção e produção restrita à parte), processa
+seus eventos na consulta (assinado: recibo; sem assinatura: recusa) e responde cada evento do
+lote do REINF com um evtTotal.
 Uso: servidor.py PASTA (a pasta com ac.crt, servidor.crt e servidor.key).
 """
 import base64, datetime, hashlib, itertools, ssl, sys, threading
