@@ -81,7 +81,7 @@ namespace Testes
         [Theory]
         [InlineData(1, "eSocial", "")]
         [InlineData(2, "Reinf", "#" + Amostras.IdEvento)]
-        public void AssinaXMLComOCertificado(int lnTipo, string lcRaiz, string lcReferencia)
+        public void AssinaXMLComOCertificadoPassaNaValidacao(int lnTipo, string lcRaiz, string lcReferencia)
         {
             string lcEvento = lnTipo == 1 ? Amostras.EventoS1000() : Amostras.EventoR1000();
             principal.BuscaConfiguracaoCertificado(Sujeito, lnTipo);
@@ -98,6 +98,7 @@ namespace Testes
             signedXml.LoadXml(assinatura);
             Assert.Equal(lcReferencia, ((Reference)signedXml.SignedInfo.References[0]).Uri);
             Assert.True(signedXml.CheckSignature(certificado, true));
+            Assert.True(principal.ValidaXML(1000, lcAssinado, true, out string lcRetornos, false, lnTipo), lcRetornos);
 
             // Uma mudança no evento assinado invalida a assinatura.
             doc.GetElementsByTagName("nrInsc")[0].InnerText = "87654321";
