@@ -150,6 +150,7 @@ OPERACOES = {"EnviarLoteEventos": (NS_ENVIO, enviar), "ConsultarLoteEventos": (N
 
 class Servico(BaseHTTPRequestHandler):
     protocol_version = "HTTP/1.1"
+    timeout = 60  # uma conexão parada não prende a sua linha de execução para sempre
 
     def do_POST(self):
         dados = self.rfile.read(int(self.headers.get("Content-Length", 0)))
@@ -183,5 +184,7 @@ if __name__ == "__main__":
     contexto.load_verify_locations(pasta + "/ac.crt")
     contexto.verify_mode = ssl.CERT_REQUIRED
     servidor = ThreadingHTTPServer(("0.0.0.0", 443), Servico)
-    servidor.socket = contexto.wrap_socket(servidor.socket, server_side=True)
+    # O aperto de mão TLS fica para a linha de execução de cada conexão: um cliente que
+    # conecta e não fala não trava o accept dos outros.
+    servidor.socket = contexto.wrap_socket(servidor.socket, server_side=True, do_handshake_on_connect=False)
     servidor.serve_forever()

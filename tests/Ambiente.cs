@@ -56,22 +56,33 @@ namespace Testes
             bool lFim = false;
             Thread vigia = new Thread(() =>
             {
-                HashSet<Form> vistas = new HashSet<Form>();
+                // Janela -> (resposta, quando foi dada). Uma janela que segue aberta um segundo
+                // depois recebe a mesma resposta de novo, sem contar outra vez.
+                Dictionary<Form, Tuple<bool, DateTime>> vistas = new Dictionary<Form, Tuple<bool, DateTime>>();
                 while (!Volatile.Read(ref lFim))
                 {
                     Thread.Sleep(100);
                     Form[] abertas;
                     try { abertas = Application.OpenForms.Cast<Form>().ToArray(); } catch (InvalidOperationException) { continue; }
-                    foreach (Form janela in abertas.Where(f => f.IsHandleCreated && f.Visible && !vistas.Contains(f)))
+                    foreach (Form janela in abertas.Where(f => f.IsHandleCreated && f.Visible))
                     {
-                        bool lOk = lxJanelas.Count < lAceita.Length && lAceita[lxJanelas.Count];
-                        vistas.Add(janela);
-                        FieldInfo texto = janela.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                        lxJanelas.Add(janela.Text + ": " + texto?.GetValue(janela));
-                        janela.Invoke((Action)(() =>
+                        if (!vistas.TryGetValue(janela, out Tuple<bool, DateTime> resposta))
                         {
-                            if (lOk && janela.AcceptButton != null) janela.AcceptButton.PerformClick(); else janela.Close();
-                        }));
+                            FieldInfo texto = janela.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                            resposta = Tuple.Create(lxJanelas.Count < lAceita.Length && lAceita[lxJanelas.Count], DateTime.MinValue);
+                            lxJanelas.Add(janela.Text + ": " + texto?.GetValue(janela));
+                        }
+                        if (DateTime.Now - resposta.Item2 < TimeSpan.FromSeconds(1)) continue;
+                        vistas[janela] = Tuple.Create(resposta.Item1, DateTime.Now);
+                        bool lOk = resposta.Item1;
+                        try
+                        {
+                            janela.BeginInvoke((Action)(() =>
+                            {
+                                if (lOk && janela.AcceptButton != null) janela.AcceptButton.PerformClick(); else janela.Close();
+                            }));
+                        }
+                        catch (InvalidOperationException) { } // fechou entre a lista e a resposta
                     }
                 }
             });
