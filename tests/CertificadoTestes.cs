@@ -87,7 +87,8 @@ namespace Testes
             principal.BuscaConfiguracaoCertificado(Sujeito, lnTipo);
             Assert.Equal(Amostras.IdEvento, principal.getID(1000, lcEvento, lnTipo));
 
-            principal.AssinaXML(1000, lcEvento, out string lcAssinado, lnTipo);
+            string lcAssinado = null;
+            Assert.Empty(Responde(() => principal.AssinaXML(1000, lcEvento, out lcAssinado, lnTipo))); // uma falha abre uma caixa
             var certificado = lnTipo == 1 ? eSocial.Configuracao.Certificado : REINF.Configuracao.Certificado;
 
             XmlDocument doc = new XmlDocument();

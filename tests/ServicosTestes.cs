@@ -10,15 +10,17 @@ namespace Testes
     {
         private string Assinado(int lnTipo)
         {
+            string lcAssinado = null;
             principal.BuscaConfiguracaoCertificado(Sujeito, lnTipo);
-            principal.AssinaXML(1000, lnTipo == 1 ? Amostras.EventoS1000() : Amostras.EventoR1000(), out string lcAssinado, lnTipo);
+            // Uma falha na assinatura abre uma caixa: ela é fechada e o teste falha com o seu texto.
+            Assert.Empty(Responde(() => principal.AssinaXML(1000, lnTipo == 1 ? Amostras.EventoS1000() : Amostras.EventoR1000(), out lcAssinado, lnTipo)));
             return lcAssinado;
         }
 
         private string Envia(string lcEvento, int lnMetodo)
         {
             string lcRetorno = principal.EnviarLote(Amostras.LoteESocial(lcEvento), out string lcEnvelope, out string lcErro, 1, lnMetodo);
-            Assert.Equal("", lcErro);
+            Assert.True(lcErro == "", lcErro);
             Assert.Contains(Amostras.LoteESocial(lcEvento), lcEnvelope);
             return lcRetorno;
         }
@@ -55,9 +57,10 @@ namespace Testes
             principal.DefineWS(2, 1);
 
             string lcRetorno = new eSocial.Envio().Lote2(lcEvento, 1, "12345678", 1, "12345678000195", Amostras.IdEvento, 1, out string lcEnvelope, out string lcErro);
+            // Antes de ler o retorno: um retorno vazio abre a caixa de aviso. A mensagem vai inteira.
+            Assert.True(lcErro == "", lcErro);
             principal.RetornoEnvioEvento(lcRetorno, out string lcCodigo, out _, out _, out _, out string lcProtocolo, out _);
 
-            Assert.Equal("", lcErro);
             Assert.Contains("<ideTransmissor><tpInsc>1</tpInsc><nrInsc>12345678000195</nrInsc></ideTransmissor><eventos><evento Id=\"" + Amostras.IdEvento + "\">", lcEnvelope);
             Assert.Equal("201", lcCodigo);
             Assert.NotEqual("", lcProtocolo);
@@ -89,11 +92,13 @@ namespace Testes
             principal.DefineWS(2, 2);
 
             string lcRetorno = principal.EnviarLote(Amostras.LoteReinf(lcEvento), out string lcEnvelope, out string lcErro, 2, null);
+            Assert.True(lcErro == "", lcErro);
             principal.RetornoReinf(lcRetorno, out string lcCodigo, out _, out string lcHash, out string lcData, out string lcOcorrencias, out string lcIdRetorno, out string lcIdEvento, out string lcRecibo);
-            Assert.Equal(new[] { "", "", "0", "", Amostras.IdEvento }, new[] { lcEnvelope, lcErro, lcCodigo, lcOcorrencias, lcIdEvento });
+            Assert.Equal(new[] { "", "0", "", Amostras.IdEvento }, new[] { lcEnvelope, lcCodigo, lcOcorrencias, lcIdEvento });
             Assert.DoesNotContain("", new[] { lcHash, lcData, lcIdRetorno, lcRecibo });
 
             lcRetorno = principal.EnviarLote(Amostras.LoteReinf(Amostras.EventoR1000()), out _, out lcErro, 2, null);
+            Assert.True(lcErro == "", lcErro);
             principal.RetornoReinf(lcRetorno, out lcCodigo, out _, out _, out _, out lcOcorrencias, out _, out _, out lcRecibo);
             Assert.Equal(new[] { "1", "MS0030|O evento não está assinado.|1|/Reinf/Signature\n", "" }, new[] { lcCodigo, lcOcorrencias, lcRecibo });
 
