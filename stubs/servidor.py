@@ -150,7 +150,9 @@ OPERACOES = {"EnviarLoteEventos": (NS_ENVIO, enviar), "ConsultarLoteEventos": (N
 
 class Servico(BaseHTTPRequestHandler):
     protocol_version = "HTTP/1.1"
-    timeout = 60  # uma conexão parada não prende a sua linha de execução para sempre
+    # Uma conexão parada não prende a sua linha de execução para sempre; o cliente .NET larga as
+    # suas ociosas antes (100 s), então não chega a reusar uma que o servidor fechou.
+    timeout = 300
 
     def do_POST(self):
         dados = self.rfile.read(int(self.headers.get("Content-Length", 0)))
