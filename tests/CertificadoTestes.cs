@@ -74,6 +74,9 @@ namespace Testes
 
             Assert.True(principal.LimpaCertificado(lnTipo));
             string lcSujeito = null;
+            // Cancelada a escolha, não há assunto.
+            Assert.Equal(2, Responde(() => lcSujeito = principal.getSubject(lnTipo), false).Count);
+            Assert.Equal("", lcSujeito);
             Assert.Equal(new[] { Dialogo }, Responde(() => lcSujeito = principal.getSubject(lnTipo), true));
             Assert.Equal(Sujeito, lcSujeito);
         }

@@ -198,6 +198,7 @@ namespace Testes
             Assert.Equal("<item><v xmlns=\"urn:a\">x</v></item>" + NL + "<item><v xmlns=\"urn:a\">y</v></item>" + NL, principal.QuebraXML(lcXML, "item", ""));
             Assert.Equal("<item  tipo ='2'><v>y</v></item>", principal.QuebraXML(lcXML, "item", "2"));
             Assert.Equal("", principal.QuebraXML(lcXML, "item", "3"));
+            Assert.Equal("<item>a{b}</item>" + NL, principal.QuebraXML("<r><item>a{b}</item></r>", "item", ""));
         }
 
         [Fact]
@@ -223,6 +224,10 @@ namespace Testes
         {
             principal.IdentaXML("<a><b>1</b></a>", out string lcXml);
             Assert.Equal("<a>" + NL + "  <b>1</b>" + NL + "</a>", lcXml.TrimStart('\uFEFF'));
+
+            // XML malformado mostra o erro e devolve vazio.
+            Assert.Single(Responde(() => principal.IdentaXML("<a>", out lcXml)));
+            Assert.Equal("", lcXml);
         }
 
         [Fact]

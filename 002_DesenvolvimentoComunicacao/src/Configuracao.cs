@@ -70,14 +70,15 @@ namespace Desenvolvimento_Comunicacao
         };
         /// <summary>
         /// Every string property must be non-null before this runs, because each one is trimmed. On
-        /// any failure a message box is shown and the exception is rethrown, so this either returns
-        /// true or throws.
+        /// any failure a message box is shown, the file is closed and the exception is rethrown, so
+        /// this either returns true or throws.
         /// </summary>
         public static bool Gravar(bool lMensagem)
         {
+            XmlTextWriter writer = null;
             try
             {
-                XmlTextWriter writer = new XmlTextWriter("Desenvolvimento_Comunicacao.xml", System.Text.Encoding.UTF8);
+                writer = new XmlTextWriter("Desenvolvimento_Comunicacao.xml", System.Text.Encoding.UTF8);
 
                 writer.WriteStartElement("Config");
 
@@ -102,6 +103,7 @@ namespace Desenvolvimento_Comunicacao
             catch (Exception)
             {
                 MessageBox.Show("Falha ao criar o arquivo Desenvolvimento_Comunicacao.xml.");
+                if (writer != null) writer.Close();
                 throw;
             }
         }

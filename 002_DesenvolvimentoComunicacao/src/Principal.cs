@@ -423,9 +423,8 @@ namespace Desenvolvimento_Comunicacao
                 {
                     foreach (XmlNode item in colnode)
                     {
-                        lxRetorno = lxRetorno + "<" + lxTag + ">" + item.InnerXml.Trim() + "</" + lxTag + ">{0}";
+                        lxRetorno = lxRetorno + "<" + lxTag + ">" + item.InnerXml.Trim() + "</" + lxTag + ">" + Environment.NewLine;
                     }
-                    lxRetorno = string.Format(lxRetorno, Environment.NewLine);
                     return lxRetorno;
                 }
             }
@@ -733,7 +732,8 @@ namespace Desenvolvimento_Comunicacao
                     Escolhe.SelecionarCertificado();
                     eSocial.Configuracao.Certificado = Escolhe.oCertificado;
                 }
-                return eSocial.Configuracao.Certificado.Subject;
+                // A cancelled selection leaves no certificate, and so no subject.
+                return eSocial.Configuracao.Certificado?.Subject ?? "";
             }
             else
             {
@@ -743,7 +743,7 @@ namespace Desenvolvimento_Comunicacao
                     Escolhe.SelecionarCertificado();
                     REINF.Configuracao.Certificado = Escolhe.oCertificado;
                 }
-                return REINF.Configuracao.Certificado.Subject;
+                return REINF.Configuracao.Certificado?.Subject ?? "";
             }
         }
       

@@ -91,8 +91,10 @@ namespace Desenvolvimento_Comunicacao.Funcao
                 MessageBox.Show(ex.Message);
             }
 
-            memoryStream.Close();
+            // The writer is closed first: closing it still writes the byte order mark, which a
+            // stream closed before it could no longer take when the parse failed.
             writer.Close();
+            memoryStream.Close();
 
             return identado;
         }

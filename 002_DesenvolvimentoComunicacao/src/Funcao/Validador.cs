@@ -30,8 +30,7 @@ namespace Desenvolvimento_Comunicacao.Funcao
         public static bool IgnoraAssinatura { get; set; }
 
         /// <summary>
-        /// Messages accumulate per instance and are never cleared, so reusing an instance repeats
-        /// earlier errors.
+        /// Messages of the current run; each call to ValidacaoXSD clears them.
         /// </summary>
         private string lxMensagens = "";
 
@@ -40,16 +39,8 @@ namespace Desenvolvimento_Comunicacao.Funcao
             //Gerando um nome aleatorio para criar um arquivo temporário.
             string arqTemporario = Path.GetRandomFileName();
 
-            // The random name has no directory, so the temporary file is created in the current
-            // working directory.
             IgnoraAssinatura = lIgnoraAssinatura;
 
-            //Cria um arquivo temporário com o conteúdo do xml
-            TextWriter tw = File.AppendText(arqTemporario);
-            tw.WriteLine(xml);
-            tw.Close();
-
-            // The file is never deleted if anything throws before the File.Delete call below.
             lMensagem = !lSemMensagem;
 
             XmlReaderSettings settings = new XmlReaderSettings();
@@ -77,10 +68,18 @@ namespace Desenvolvimento_Comunicacao.Funcao
 
             settings.ValidationEventHandler += new ValidationEventHandler(ValidationEventHandler);
 
+            // The random name has no directory, so the temporary file is created in the current
+            // working directory. It is written only once the schemas have loaded.
+            //Cria um arquivo temporário com o conteúdo do xml
+            TextWriter tw = File.AppendText(arqTemporario);
+            tw.WriteLine(xml);
+            tw.Close();
+
             XmlReader reader = null;
             reader = XmlReader.Create(arqTemporario, settings);
-            // Resets the flag for this run, though lxMensagens keeps earlier text.
+            // Resets the flag and the messages for this run.
             falhou = false;
+            lxMensagens = "";
 
             try
             {
@@ -114,10 +113,9 @@ namespace Desenvolvimento_Comunicacao.Funcao
             finally
             {
                 reader.Close();
+                //Excluir o arquivo temporario.
+                File.Delete(arqTemporario);
             }
-
-            //Excluir o arquivo temporario.
-            File.Delete(arqTemporario);
 
             // Removes the trailing three-character "/n " separator. For example, "erro/n " becomes
             // "erro".
