@@ -76,7 +76,9 @@ namespace Testes
             "<eSocial><tot tipo=\"S5002\"><eSocial><evtIrrfBenef><ideTrabalhador><cpfTrab>22222222222</cpfTrab>" +
             "<infoDep><vrDedDep>189.59</vrDedDep></infoDep></ideTrabalhador>" +
             "<infoIrrf><codCateg>101</codCateg><basesIrrf><tpValor>11</tpValor><valor>3000.00</valor></basesIrrf>" +
-            "<irrf><tpCR>056107</tpCR><vrIrrfDesc>150.00</vrIrrfDesc></irrf></infoIrrf></evtIrrfBenef></eSocial></tot></eSocial>";
+            "<irrf><tpCR>056107</tpCR><vrIrrfDesc>150.00</vrIrrfDesc></irrf></infoIrrf>" +
+            "<infoIrrf><codCateg>701</codCateg><basesIrrf><tpValor>11</tpValor><valor>500.00</valor></basesIrrf>" +
+            "<irrf><tpCR>058806</tpCR><vrIrrfDesc>20.00</vrIrrfDesc></irrf></infoIrrf></evtIrrfBenef></eSocial></tot></eSocial>";
 
         public const string S5002_VS1_0 =
             "<eSocial><tot tipo=\"S5002\"><eSocial><evtIrrfBenef><ideTrabalhador><cpfBenef>33333333333</cpfBenef>" +
@@ -89,9 +91,15 @@ namespace Testes
             "<infoFGTS><ideEstabLot><codLotacao>L1</codLotacao><infoTrabFGTS><matricula>M1</matricula><codCateg>101</codCateg>" +
             "<infoBaseFGTS><basePerApur><tpValor>11</tpValor><remFGTS>1000.00</remFGTS></basePerApur>" +
             "<infoBasePerAntE><perRef>2026-10</perRef><basePerAntE><tpValorE>12</tpValorE><remFGTSE>200.00</remFGTSE></basePerAntE></infoBasePerAntE>" +
+            "</infoBaseFGTS></infoTrabFGTS></ideEstabLot>" +
+            "<ideEstabLot><codLotacao>L2</codLotacao><infoTrabFGTS><matricula>M2</matricula><codCateg>721</codCateg>" +
+            "<infoBaseFGTS><basePerApur><tpValor>11</tpValor><remFGTS>300.00</remFGTS></basePerApur>" +
+            "<infoBasePerAntE><perRef>2026-08</perRef><basePerAntE><tpValorE>12</tpValorE><remFGTSE>50.00</remFGTSE></basePerAntE></infoBasePerAntE>" +
             "</infoBaseFGTS></infoTrabFGTS></ideEstabLot><infoDpsFGTS><infoTrabDps><matricula>M1</matricula><codCateg>101</codCateg>" +
             "<dpsPerApur><tpDps>51</tpDps><dpsFGTS>80.00</dpsFGTS></dpsPerApur>" +
-            "<infoDpsPerAntE><perRef>2026-09</perRef><dpsPerAntE><tpDpsE>52</tpDpsE><dpsFGTSE>16.00</dpsFGTSE></dpsPerAntE></infoDpsPerAntE>" +
+            "<infoDpsPerAntE><perRef>2026-09</perRef><dpsPerAntE><tpDpsE>52</tpDpsE><dpsFGTSE>16.00</dpsFGTSE></dpsPerAntE></infoDpsPerAntE></infoTrabDps>" +
+            "<infoTrabDps><matricula>M2</matricula><codCateg>721</codCateg><dpsPerApur><tpDps>51</tpDps><dpsFGTS>24.00</dpsFGTS></dpsPerApur>" +
+            "<infoDpsPerAntE><perRef>2026-07</perRef><dpsPerAntE><tpDpsE>52</tpDpsE><dpsFGTSE>4.00</dpsFGTSE></dpsPerAntE></infoDpsPerAntE>" +
             "</infoTrabDps></infoDpsFGTS></infoFGTS></evtBasesFGTS></eSocial></tot></eSocial>";
 
         public const string S5003_VS1_0 =

@@ -155,8 +155,9 @@ namespace Testes
         {
             principal.RetornoProcessamentoTotalizador(5002, Amostras.S5002_2_5, out string lcCpf, out _, out _, out string lcInfoIRRF, out string lcIrrf, out string lcDep, out _, "v2.05.00");
             Assert.Equal(new[] { "22222222222", "189.59" }, new[] { lcCpf, lcDep });
-            Assert.Equal("cpfTrab|codCateg|tpValor|valor" + NL + "22222222222|101|11|3000.00|" + NL, lcInfoIRRF);
-            Assert.Equal("cpfTrab|codCateg|tpCR|vrIrrfDesc" + NL + "22222222222|101|056107|150.00|" + NL, lcIrrf);
+            // Cada infoIrrf traz só as suas bases e o seu imposto.
+            Assert.Equal("cpfTrab|codCateg|tpValor|valor" + NL + "22222222222|101|11|3000.00|" + NL + "22222222222|701|11|500.00|" + NL, lcInfoIRRF);
+            Assert.Equal("cpfTrab|codCateg|tpCR|vrIrrfDesc" + NL + "22222222222|101|056107|150.00|" + NL + "22222222222|701|058806|20.00|" + NL, lcIrrf);
 
             principal.RetornoProcessamentoTotalizador(5002, Amostras.S5002_VS1_0, out lcCpf, out _, out _, out lcInfoIRRF, out lcIrrf, out lcDep, out _, "vs1.00");
             Assert.Equal(new[] { "33333333333", "", "" }, new[] { lcCpf, lcIrrf, lcDep });
@@ -178,10 +179,11 @@ namespace Testes
         {
             principal.RetornoProcessamentoTotalizadorFGTS(Amostras.S5003_2_5, out string lcCpf, out string lcBase, out string lcBaseAnt, out string lcDesconto, out string lcDescontoAnt, "v2.05.00");
             Assert.Equal("44444444444", lcCpf);
-            Assert.Equal("cpf|codLotacao|matricula|codCateg|tpValor|remFGTS" + NL + "44444444444|L1|M1|101|11|1000.00|" + NL, lcBase);
-            Assert.Equal("cpf|codLotacao|matricula|codCateg|perRef|tpValorE|remFGTSE" + NL + "44444444444|L1|M1|101|2026-10|12|200.00|" + NL, lcBaseAnt);
-            Assert.Equal("matricula|codCateg|tpDps|dpsFGTS" + NL + "M1|101|51|80.00|" + NL, lcDesconto);
-            Assert.Equal("matricula|codCateg|perRef|tpDpsE|dpsFGTSE" + NL + "M1|101|2026-09|52|16.00|" + NL, lcDescontoAnt);
+            // Dois contratos: cada linha leva a lotação, a matrícula, a categoria e o período do seu.
+            Assert.Equal("cpf|codLotacao|matricula|codCateg|tpValor|remFGTS" + NL + "44444444444|L1|M1|101|11|1000.00|" + NL + "44444444444|L2|M2|721|11|300.00|" + NL, lcBase);
+            Assert.Equal("cpf|codLotacao|matricula|codCateg|perRef|tpValorE|remFGTSE" + NL + "44444444444|L1|M1|101|2026-10|12|200.00|" + NL + "44444444444|L2|M2|721|2026-08|12|50.00|" + NL, lcBaseAnt);
+            Assert.Equal("matricula|codCateg|tpDps|dpsFGTS" + NL + "M1|101|51|80.00|" + NL + "M2|721|51|24.00|" + NL, lcDesconto);
+            Assert.Equal("matricula|codCateg|perRef|tpDpsE|dpsFGTSE" + NL + "M1|101|2026-09|52|16.00|" + NL + "M2|721|2026-07|52|4.00|" + NL, lcDescontoAnt);
 
             principal.RetornoProcessamentoTotalizadorFGTS(Amostras.S5003_VS1_0, out lcCpf, out lcBase, out lcBaseAnt, out lcDesconto, out lcDescontoAnt, "vs1.00");
             Assert.Equal("cpf|dtVenc|ideEstab|codLotacao|matricula|codCateg|tpValor|remFGTS|dpsFGTS" + NL +

@@ -348,10 +348,9 @@ namespace eSocial
                     // string is still trimmed without error when the table is saved.
                     ListaXSD.Add(new Base.SchemaXML(0, "http://www.w3.org/2000/09/xmldsig#", @"XSD\Assinatura\xmldsig-core-schema.xsd", ""));
 
-                    // The default table is saved as eSocial.xml in the current directory, not
-                    // under the ArquivoXml path that was passed in. Loading it back needs the
-                    // caller to pass that same name, or the default will be rebuilt on every run.
-                    Configuracao.Gravar(false, "eSocial.xml", ListaXSD);
+                    // The default table is saved under the ArquivoXml path that was passed in, so
+                    // the next load finds it.
+                    Configuracao.Gravar(false, ArquivoXml, ListaXSD);
                 }
                 else
                 {
@@ -406,9 +405,8 @@ namespace eSocial
                     // As in the current table, the signature schema uses code 0 and an empty tag.
                     ListaXSDOld.Add(new Base.SchemaXML(0, "http://www.w3.org/2000/09/xmldsig#", @"XSD\Assinatura\xmldsig-core-schema.xsd", ""));
 
-                    // The older default is saved under the fixed name eSocialOld.xml in the
-                    // current directory, whatever path was passed in.
-                    Configuracao.Gravar(false, "eSocialOld.xml", ListaXSDOld);
+                    // The older default is saved under the ArquivoXml path as well.
+                    Configuracao.Gravar(false, ArquivoXml, ListaXSDOld);
                 }
             }
         }

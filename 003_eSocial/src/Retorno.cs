@@ -696,10 +696,9 @@ namespace eSocial
                             }
                         }
                     }
-                    // irrf is searched in the whole document, not in the current infoIrrf. Every
-                    // infoIrrf therefore repeats all irrf rows under its own prefix. For example,
-                    // 2 infoIrrf and 3 irrf elements give 6 irrf rows.
-                    XmlNodeList xirrfXMLNodo = xml.GetElementsByTagName("irrf");
+                    // irrf is searched in the same reparsed infoIrrf, so each row carries the
+                    // prefix of its own infoIrrf.
+                    XmlNodeList xirrfXMLNodo = xinfoIrrf.GetElementsByTagName("irrf");
                     if (xirrfXMLNodo.Count > 0)
                     {
                         foreach (XmlNode xirrfXMLLinha in xirrfXMLNodo)
@@ -969,8 +968,8 @@ namespace eSocial
             }
             #endregion cpfTrab
             #region codLotacao
-            // Only the first ideEstabLot with a codLotacao is used, and it is stamped on every
-            // base row.
+            // Only the first ideEstabLot with a codLotacao is read here. Each base row below then
+            // takes the codLotacao of its own ideEstabLot.
             Nodo = xml.GetElementsByTagName("ideEstabLot");
             if (Nodo.Count > 0)
             {
@@ -987,8 +986,8 @@ namespace eSocial
             #endregion codLotacao
             #region infoBasePerApur
             // Each infoTrabFGTS overwrites matricula and codCateg. The loop stops at the first one
-            // missing either field. Every basePerApur row below uses whichever values were set
-            // last, whatever element it sits under.
+            // missing either field. Each basePerApur row below then takes the values of its own
+            // infoTrabFGTS instead.
             Nodo = xml.GetElementsByTagName("infoTrabFGTS");
             if (Nodo.Count > 0)
             {
@@ -1013,13 +1012,16 @@ namespace eSocial
                     }
                 }
             }
-            // basePerApur elements are gathered from the whole document, so they are not tied to
-            // their own infoTrabFGTS.
+            // basePerApur elements are gathered from the whole document, so each one reads the
+            // lotação, matricula and codCateg of its own ancestors.
             Nodo = xml.GetElementsByTagName("basePerApur");
             if (Nodo.Count > 0)
             {
                 foreach (XmlNode nod in Nodo)
                 {
+                    lxcodLotacao = ValorDoAncestral(nod, "ideEstabLot", "codLotacao");
+                    lxmatricula = ValorDoAncestral(nod, "infoTrabFGTS", "matricula");
+                    lxcodCateg = ValorDoAncestral(nod, "infoTrabFGTS", "codCateg");
                     // The prefix is appended before tpValor is checked. A missing tpValor or
                     // remFGTS stops the loop and leaves a partial line.
                     lxBase +=
@@ -1053,8 +1055,8 @@ namespace eSocial
             }
             #endregion infoBasePerApur
             #region infoBasePerAntE
-            // The last infoBasePerAntE with a perRef sets the period used on every earlier-period
-            // base row.
+            // Each earlier-period base row takes the perRef of its own infoBasePerAntE, and the
+            // contract of its own infoTrabFGTS.
             Nodo = xml.GetElementsByTagName("infoBasePerAntE");
             if (Nodo.Count > 0)
             {
@@ -1076,6 +1078,10 @@ namespace eSocial
             {
                 foreach (XmlNode nod in Nodo)
                 {
+                    lxcodLotacao = ValorDoAncestral(nod, "ideEstabLot", "codLotacao");
+                    lxmatricula = ValorDoAncestral(nod, "infoTrabFGTS", "matricula");
+                    lxcodCateg = ValorDoAncestral(nod, "infoTrabFGTS", "codCateg");
+                    lxperRef = ValorDoAncestral(nod, "infoBasePerAntE", "perRef");
                     lxBaseAnt +=
                         lxcpfTrab +
                         "|" +
@@ -1109,8 +1115,8 @@ namespace eSocial
             }
             #endregion infoBasePerAntE
             #region infoTrabDps
-            // This overwrites matricula and codCateg again. That is why the deposit tables are
-            // built after the base tables: moving this block earlier would change the base rows.
+            // This overwrites matricula and codCateg again. Each deposit row below takes them from
+            // its own infoTrabDps.
             Nodo = xml.GetElementsByTagName("infoTrabDps");
             if (Nodo.Count > 0)
             {
@@ -1140,6 +1146,8 @@ namespace eSocial
             {
                 foreach (XmlNode nod in Nodo)
                 {
+                    lxmatricula = ValorDoAncestral(nod, "infoTrabDps", "matricula");
+                    lxcodCateg = ValorDoAncestral(nod, "infoTrabDps", "codCateg");
                     lxDesconto +=
                         lxmatricula +
                         "|" +
@@ -1167,8 +1175,8 @@ namespace eSocial
             }
             #endregion infoTrabDps
             #region infoDpsPerAntE
-            // perRef is overwritten here too. It feeds only the deposit rows below, because the
-            // base rows have already been written.
+            // perRef is overwritten here too. Each earlier-period deposit row below takes it from
+            // its own infoDpsPerAntE.
             Nodo = xml.GetElementsByTagName("infoDpsPerAntE");
             if (Nodo.Count > 0)
             {
@@ -1190,6 +1198,9 @@ namespace eSocial
             {
                 foreach (XmlNode nod in Nodo)
                 {
+                    lxmatricula = ValorDoAncestral(nod, "infoTrabDps", "matricula");
+                    lxcodCateg = ValorDoAncestral(nod, "infoTrabDps", "codCateg");
+                    lxperRef = ValorDoAncestral(nod, "infoDpsPerAntE", "perRef");
                     lxDescontoAnt +=
                         lxmatricula +
                         "|" +
@@ -1226,6 +1237,19 @@ namespace eSocial
             lxDescontoAnt = string.Format(lxDescontoAnt, System.Environment.NewLine);
 
             return true;
+        }
+        /// <summary>
+        /// Returns the text of the child lxTag of the nearest ancestor of nod named lxAncestral, or
+        /// "" when either is missing.
+        /// </summary>
+        private static string ValorDoAncestral(XmlNode nod, string lxAncestral, string lxTag)
+        {
+            XmlElement ancestral = (XmlElement)nod.SelectSingleNode("ancestor::*[local-name()='" + lxAncestral + "'][1]");
+            if (ancestral == null || ancestral[lxTag] == null)
+            {
+                return "";
+            }
+            return ancestral[lxTag].InnerText.Trim();
         }
         /// <summary>
         /// Parses an S5003 total in the 1.0 layout into two tables. The rows follow the nesting
