@@ -46,9 +46,9 @@ namespace Testes
             Assert.Equal(eSocial.Configuracao.Ws.homologacao, eSocial.Configuracao.TP_Webservice);
 
             principal.DefineWS(1, 2);
-            Assert.Equal(REINF.Configuracao.Ws.RestritoProdução, REINF.Configuracao.TP_Webservice);
+            Assert.Equal(REINF.Configuracao.Ws.Producao, REINF.Configuracao.TP_Webservice);
             principal.DefineWS(2, 2);
-            Assert.Equal(REINF.Configuracao.Ws.RestristoProducao, REINF.Configuracao.TP_Webservice);
+            Assert.Equal(REINF.Configuracao.Ws.RestritoProducao, REINF.Configuracao.TP_Webservice);
             principal.DefineWS(3, 2);
             Assert.Equal(REINF.Configuracao.Ws.Homologacao, REINF.Configuracao.TP_Webservice);
         }

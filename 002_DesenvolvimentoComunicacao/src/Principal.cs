@@ -46,7 +46,7 @@ namespace Desenvolvimento_Comunicacao
         }
         /// <summary>
         /// For eSocial, TpWebservice 1 selects producao and any other value homologacao. For REINF,
-        /// 2 selects RestristoProducao, 1 selects RestritoProdução, and any other value selects
+        /// 2 selects RestritoProducao, 1 selects Producao, and any other value selects
         /// Homologacao. An lnTipo other than 1 sets REINF.
         /// </summary>
         public void DefineWS(short TpWebservice, int lnTipo)
@@ -63,10 +63,10 @@ namespace Desenvolvimento_Comunicacao
                 }
             else
             {
-                if (TpWebservice == 2) { REINF.Configuracao.TP_Webservice = REINF.Configuracao.Ws.RestristoProducao; }
+                if (TpWebservice == 2) { REINF.Configuracao.TP_Webservice = REINF.Configuracao.Ws.RestritoProducao; }
                 else
                 {
-                    if (TpWebservice == 1) { REINF.Configuracao.TP_Webservice = REINF.Configuracao.Ws.RestritoProdução; }
+                    if (TpWebservice == 1) { REINF.Configuracao.TP_Webservice = REINF.Configuracao.Ws.Producao; }
                     else
                     {
                         REINF.Configuracao.TP_Webservice = REINF.Configuracao.Ws.Homologacao;

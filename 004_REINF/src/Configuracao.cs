@@ -19,9 +19,9 @@ namespace REINF
         public enum Ws
         {
             [DescriptionAttribute("1 Webservice de produção")]
-            RestritoProdução = 1,
+            Producao = 1,
             [DescriptionAttribute("2 Webservice de produção restrita")]
-            RestristoProducao = 2,
+            RestritoProducao = 2,
             [DescriptionAttribute("3 Webservice de homologação")]
             Homologacao = 3
         }

@@ -26,9 +26,9 @@ namespace REINF
 
                 switch (Configuracao.TP_Webservice)
                 {
-                    case Configuracao.Ws.RestritoProdução:
+                    case Configuracao.Ws.Producao:
                         break;
-                    case Configuracao.Ws.RestristoProducao:
+                    case Configuracao.Ws.RestritoProducao:
                     case Configuracao.Ws.Homologacao:
                         wsReinf.Url = "https://preprodefdreinf.receita.fazenda.gov.br/WsREINF/RecepcaoLoteReinf.svc";
                         break;
