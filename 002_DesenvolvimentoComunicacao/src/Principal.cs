@@ -52,10 +52,10 @@ namespace Desenvolvimento_Comunicacao
         public void DefineWS(short TpWebservice, int lnTipo)
         {
             if (lnTipo == (int)Projeto.eSocial)
-                if (TpWebservice == 2) { eSocial.Configuracao.TP_Webservice = eSocial.Configuracao.Ws.homologacao; }
+                if (TpWebservice == (int)eSocial.Configuracao.Ws.homologacao) { eSocial.Configuracao.TP_Webservice = eSocial.Configuracao.Ws.homologacao; }
                 else
                 {
-                    if (TpWebservice == 1) { eSocial.Configuracao.TP_Webservice = eSocial.Configuracao.Ws.producao; }
+                    if (TpWebservice == (int)eSocial.Configuracao.Ws.producao) { eSocial.Configuracao.TP_Webservice = eSocial.Configuracao.Ws.producao; }
                     else
                     {
                         eSocial.Configuracao.TP_Webservice = eSocial.Configuracao.Ws.homologacao;
@@ -63,10 +63,10 @@ namespace Desenvolvimento_Comunicacao
                 }
             else
             {
-                if (TpWebservice == 2) { REINF.Configuracao.TP_Webservice = REINF.Configuracao.Ws.RestritoProducao; }
+                if (TpWebservice == (int)REINF.Configuracao.Ws.RestritoProducao) { REINF.Configuracao.TP_Webservice = REINF.Configuracao.Ws.RestritoProducao; }
                 else
                 {
-                    if (TpWebservice == 1) { REINF.Configuracao.TP_Webservice = REINF.Configuracao.Ws.Producao; }
+                    if (TpWebservice == (int)REINF.Configuracao.Ws.Producao) { REINF.Configuracao.TP_Webservice = REINF.Configuracao.Ws.Producao; }
                     else
                     {
                         REINF.Configuracao.TP_Webservice = REINF.Configuracao.Ws.Homologacao;
@@ -219,7 +219,7 @@ namespace Desenvolvimento_Comunicacao
                 // REINF signs with a same-document reference, '#' followed by the element's id
                 // attribute. If that attribute is absent, the reference is just "#". eSocial
                 // passes an empty reference instead.
-                string ID = '#' + this.getID(lnEvento, lcXml, 2);
+                string ID = '#' + this.getID(lnEvento, lcXml, (int)Projeto.REINF);
 
                 if (REINF.Configuracao.Certificado == null)
                 {
