@@ -614,10 +614,10 @@ namespace Desenvolvimento_Comunicacao
 
             foreach (XmlNode node in colNode)
             {
-                XmlElement tagIdCustoGrupo = (XmlElement)node;
-                if (tagIdCustoGrupo.GetElementsByTagName("protocoloEnvio").Count > 0)
+                XmlElement tagDadosRecepcaoLote = (XmlElement)node;
+                if (tagDadosRecepcaoLote.GetElementsByTagName("protocoloEnvio").Count > 0)
                 {
-                    lcProtocoloRecebimento = (tagIdCustoGrupo["protocoloEnvio"].InnerText.Trim());
+                    lcProtocoloRecebimento = (tagDadosRecepcaoLote["protocoloEnvio"].InnerText.Trim());
                     break;
                 }                
             }
@@ -772,14 +772,14 @@ namespace Desenvolvimento_Comunicacao
                 
                 foreach (XmlNode node in colNode)
                 {
-                    XmlElement tagIdCustoGrupo = (XmlElement)node;
-                    if (tagIdCustoGrupo.GetElementsByTagName("tpInsc").Count>0)
+                    XmlElement tagIdentificacao = (XmlElement)node;
+                    if (tagIdentificacao.GetElementsByTagName("tpInsc").Count>0)
                     {
-                        lxtpInsc = tagIdCustoGrupo["tpInsc"].InnerText.Trim();
+                        lxtpInsc = tagIdentificacao["tpInsc"].InnerText.Trim();
                     }
-                    if (tagIdCustoGrupo.GetElementsByTagName("nrInsc").Count > 0)
+                    if (tagIdentificacao.GetElementsByTagName("nrInsc").Count > 0)
                     {
-                        lxNRInsc = tagIdCustoGrupo["nrInsc"].InnerText.Trim();
+                        lxNRInsc = tagIdentificacao["nrInsc"].InnerText.Trim();
                     }  
                 }
             }
@@ -828,16 +828,16 @@ namespace Desenvolvimento_Comunicacao
 
             foreach (XmlNode node in colnode)
             {
-                XmlElement tagIdCustoGrupo = (XmlElement)node;
+                XmlElement tagAssinada = (XmlElement)node;
                 // XML attribute names are case-sensitive. eSocial uses "Id" and REINF uses "id".
                 // GetAttribute returns "" when the attribute is missing.
                 if (lnTipo == (int)Projeto.eSocial)
                 {
-                    lcID = tagIdCustoGrupo.GetAttribute("Id");
+                    lcID = tagAssinada.GetAttribute("Id");
                 }
                 else
                 {
-                    lcID = tagIdCustoGrupo.GetAttribute("id");
+                    lcID = tagAssinada.GetAttribute("id");
                 }
                 break;
             }

@@ -1395,12 +1395,12 @@ namespace eSocial
                             // search sees only that element's descendants.
                             xideLotacao = new XmlDocument();
                             xideLotacao.LoadXml("<ideLotacao>" + nodxideLotacao.InnerXml + "</ideLotacao>");
-                            XmlNodeList NodoineideLotacao = xideLotacao.GetElementsByTagName("infoTrabFGTS");
-                            if (NodoineideLotacao.Count > 0)
+                            XmlNodeList NodoinfoTrabFGTS = xideLotacao.GetElementsByTagName("infoTrabFGTS");
+                            if (NodoinfoTrabFGTS.Count > 0)
                             {
-                                foreach (XmlNode nodxineideLotacao in NodoineideLotacao)
+                                foreach (XmlNode nodxinfoTrabFGTS in NodoinfoTrabFGTS)
                                 {
-                                    XmlElement xninfoTrabFGTS = (XmlElement)nodxineideLotacao;
+                                    XmlElement xninfoTrabFGTS = (XmlElement)nodxinfoTrabFGTS;
                                     if (xninfoTrabFGTS.GetElementsByTagName("matricula").Count > 0)
                                     {
                                         lxmatricula = xninfoTrabFGTS["matricula"].InnerText.Trim();
@@ -1410,7 +1410,7 @@ namespace eSocial
                                         lxcodCateg = xninfoTrabFGTS["codCateg"].InnerText.Trim();
                                     }
                                     xinfoTrabFGTS = new XmlDocument();
-                                    xinfoTrabFGTS.LoadXml("<infoTrabFGTS>" + nodxineideLotacao.InnerXml + "</infoTrabFGTS>");
+                                    xinfoTrabFGTS.LoadXml("<infoTrabFGTS>" + nodxinfoTrabFGTS.InnerXml + "</infoTrabFGTS>");
                                     XmlNodeList NodoinfoBasePerApur = xinfoTrabFGTS.GetElementsByTagName("basePerApur");
                                     if (NodoinfoBasePerApur.Count > 0)
                                     {

@@ -131,13 +131,13 @@ namespace Desenvolvimento_Comunicacao.Funcao
             // first had its attribute blanked.
             foreach (XmlNode node in list1)
             {
-                XmlElement elementKUDA = (XmlElement)node;
-                lxChaveXML1 = elementKUDA.InnerXml;
+                XmlElement elemento = (XmlElement)node;
+                lxChaveXML1 = elemento.InnerXml;
             }
             foreach (XmlNode node in list2)
             {
-                XmlElement elementKUDA = (XmlElement)node;
-                lxChaveXML2 = elementKUDA.InnerXml;
+                XmlElement elemento = (XmlElement)node;
+                lxChaveXML2 = elemento.InnerXml;
             }
             // InnerXml excludes the element's own attributes, so blanking the ID above does not
             // change what is compared.
