@@ -114,9 +114,6 @@ namespace Desenvolvimento_Comunicacao
         {
             if (System.IO.File.Exists("Desenvolvimento_Comunicacao.xml"))
             {
-                string path = ("Desenvolvimento_Comunicacao.xml");
-                System.Xml.Linq.XElement root = System.Xml.Linq.XElement.Load(path);
-
                 XmlDocument doc = new XmlDocument();
                 doc.Load("Desenvolvimento_Comunicacao.xml");
 

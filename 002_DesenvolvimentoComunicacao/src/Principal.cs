@@ -407,9 +407,6 @@ namespace Desenvolvimento_Comunicacao
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
             doc.LoadXml(lxXML);
 
-            XmlDocument doc1 = new XmlDocument();
-            XmlDocument doc2 = new XmlDocument();
-
             XmlNodeList colnode = doc.GetElementsByTagName(lxTag);
 
             string lxRetorno = "";

@@ -3,7 +3,6 @@ namespace eSocial
     using System;
     using System.ComponentModel;
     using System.Xml;
-    using System.Xml.Linq;
     using System.IO;
     using System.Collections.Generic;
     using System.Windows.Forms;
@@ -221,21 +220,14 @@ namespace eSocial
 
             if (File.Exists(ArquivoXml))
             {
-                // This load is not used further down, but it still parses the whole file a second
-                // time. A malformed file throws here before the XmlDocument load is reached.
-                XElement docprinc = XElement.Load(ArquivoXml);
-
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.Load(ArquivoXml);
 
                 XmlNodeList lXmlNodeList = null;
-                XmlElement elemntEle = null;
 
                 lXmlNodeList = xmlDoc.GetElementsByTagName("Config");
                 foreach (XmlNode xmlNode in lXmlNodeList)
                 {
-                    elemntEle = (XmlElement)xmlNode;
-
                     XmlNodeList lXmlNodeList2 = null;
                     XmlElement elemntEle2 = null;
 
@@ -248,12 +240,10 @@ namespace eSocial
                     // entries leaves the table empty rather than null.
                     if (lnTipo == 1)
                     {
-                        ListaXSD = null;
                         ListaXSD = new List<Base.SchemaXML>();
                     }
                     else
                     {
-                        ListaXSDOld = null;
                         ListaXSDOld = new List<Base.SchemaXML>();
                     }
 

@@ -591,7 +591,6 @@ namespace eSocial
             xml.LoadXml(lxXMLRetornoWS);
 
             XmlDocument xinfoIrrf = new XmlDocument();
-            XmlDocument xirrf = new XmlDocument();
 
             #region TIPO DO EVENTO
             XmlNodeList Nodo = xml.GetElementsByTagName("tot");
@@ -769,7 +768,6 @@ namespace eSocial
             xml.LoadXml(lxXMLRetornoWS);
 
             XmlDocument xdmDev = new XmlDocument();
-            XmlDocument xinfoIRDoc = new XmlDocument();
 
             #region TIPO DO EVENTO
             XmlNodeList Nodo = xml.GetElementsByTagName("tot");
@@ -933,9 +931,6 @@ namespace eSocial
             }
             XmlDocument xml = new XmlDocument();
             xml.LoadXml(lxXMLRetornoWS);
-
-            XmlDocument xideTrabalhador = new XmlDocument();
-            XmlDocument xideEstabLot = new XmlDocument();
 
             #region TIPO DO EVENTO
             XmlNodeList Nodo = xml.GetElementsByTagName("tot");
@@ -1301,7 +1296,6 @@ namespace eSocial
             XmlDocument xml = new XmlDocument();
             xml.LoadXml(lxXMLRetornoWS);
 
-            XmlDocument xideTrabalhador = new XmlDocument();
             XmlDocument xideEstab = new XmlDocument();
             XmlDocument xideLotacao = new XmlDocument();
             XmlDocument xinfoTrabFGTS = new XmlDocument();

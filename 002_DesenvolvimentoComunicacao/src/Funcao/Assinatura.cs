@@ -33,7 +33,6 @@ namespace Desenvolvimento_Comunicacao.Funcao
             // caller.
             try
             {
-                string xDocumento = arqXMLAssinar;
                 // Create a new XML document.
                 XmlDocument doc = new XmlDocument();
                 // Whitespace is dropped on load, so the signed bytes are the compact form and the
@@ -41,7 +40,7 @@ namespace Desenvolvimento_Comunicacao.Funcao
                 doc.PreserveWhitespace = false;
 
                 //Carrega o arquivo XML
-                doc.LoadXml(xDocumento);
+                doc.LoadXml(arqXMLAssinar);
 
                 //Adiciona elemento de reference
                 XmlElement signature = null;

@@ -42,8 +42,6 @@ namespace Desenvolvimento_Comunicacao.Funcao
             // true only when a non-expired certificate was chosen.
             bool valorRetorno;
 
-            //Declarando a variavel do tipo X509Certificate
-            X509Certificate2 certificadoDigital=new X509Certificate2();
             //Instanciando o repositorio de certificados
             X509Store store = new X509Store("MY", StoreLocation.CurrentUser);
             
@@ -52,15 +50,15 @@ namespace Desenvolvimento_Comunicacao.Funcao
             store.Open(OpenFlags.OpenExistingOnly);
 
             //Coleção de certificados do repositório
-            X509Certificate2Collection collection = (X509Certificate2Collection)store.Certificates;
+            X509Certificate2Collection collection = store.Certificates;
             // The false argument means chain and revocation are not checked, only the validity
             // window.
-            X509Certificate2Collection collection1 = (X509Certificate2Collection)collection.Find(X509FindType.FindByTimeValid, DateTime.Now, false);
+            X509Certificate2Collection collection1 = collection.Find(X509FindType.FindByTimeValid, DateTime.Now, false);
             // The key usage filter narrows the list to certificates allowed to sign.
-            X509Certificate2Collection collection2 = (X509Certificate2Collection)collection1.Find(X509FindType.FindByKeyUsage, X509KeyUsageFlags.DigitalSignature, false);
+            X509Certificate2Collection collection2 = collection1.Find(X509FindType.FindByKeyUsage, X509KeyUsageFlags.DigitalSignature, false);
             
             //Exibe o dialogo com os certificados apra seleção
-            X509Certificate2Collection collectionSel = (X509Certificate2Collection)X509Certificate2UI.SelectFromCollection(collection2, "Certificado(s) Digital(is) disponível(is)", "Selecione o certificado digital para uso no aplicativo", X509SelectionFlag.SingleSelection);
+            X509Certificate2Collection collectionSel = X509Certificate2UI.SelectFromCollection(collection2, "Certificado(s) Digital(is) disponível(is)", "Selecione o certificado digital para uso no aplicativo", X509SelectionFlag.SingleSelection);
             
             //Caso nenhum certificado for selecionado
             if (collectionSel.Count == 0)
@@ -83,9 +81,8 @@ namespace Desenvolvimento_Comunicacao.Funcao
                     return false;
                 }
                 
-                //Atribui o primeiro certificado da coleção para a variavel que será retornada
-                certificadoDigital = collectionSel[0];
-                this.oCertificado = certificadoDigital;
+                //Atribui o primeiro certificado da coleção à propriedade que será retornada
+                this.oCertificado = collectionSel[0];
                 valorRetorno = true;
             }
             return valorRetorno;
@@ -164,11 +161,11 @@ namespace Desenvolvimento_Comunicacao.Funcao
             store.Open(OpenFlags.OpenExistingOnly);
 
             //Coleção de certificados do repositório
-            X509Certificate2Collection collection = (X509Certificate2Collection)store.Certificates;
+            X509Certificate2Collection collection = store.Certificates;
             X509Certificate2Collection collection1 = null;
             // FindBySubjectDistinguishedName is a case-insensitive substring match, so several
             // certificates can match. Store order then decides which one wins.
-            collection1 = (X509Certificate2Collection)collection.Find(X509FindType.FindBySubjectDistinguishedName, cCertificado, false);
+            collection1 = collection.Find(X509FindType.FindBySubjectDistinguishedName, cCertificado, false);
             for (int i = 0; i < collection1.Count; i++)
             {
                 // This only checks NotAfter; NotBefore is ignored here.

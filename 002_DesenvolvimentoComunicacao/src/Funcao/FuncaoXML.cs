@@ -83,8 +83,7 @@ namespace Desenvolvimento_Comunicacao.Funcao
 
                 System.IO.StreamReader sReader = new System.IO.StreamReader(memoryStream);
 
-                String xmlOut = sReader.ReadToEnd();
-                identado = xmlOut;
+                identado = sReader.ReadToEnd();
             }
             catch (Exception ex)
             {
@@ -108,7 +107,6 @@ namespace Desenvolvimento_Comunicacao.Funcao
             string lxURIEvento;
             string lxFile;
             string lxTagIDAssinatura;
-            string lxAtributoID = "";
             string lxChaveXML1 = "";
             string lxChaveXML2 = "";
 
